@@ -97,7 +97,7 @@ public class spawnbarrier_script : MonoBehaviour
         float max = 4.0f * (score() / (30.0f + score())) + 2;
         return Random.Range(2f, max);
     }
-    float spawnflaot2(int i)
+    float spawnfloat2(int i)
     {
         if (i == 1)
         {
@@ -249,11 +249,11 @@ public class spawnbarrier_script : MonoBehaviour
         }
         if (i == 2)
         {
-            spawn2(sv, ss, spawnblock(), spawncrack, spawnfloat1(), spawnflaot2(1), spawndirection());
+            spawn2(sv, ss, spawnblock(), spawncrack, spawnfloat1(), spawnfloat2(1), spawndirection());
         }
         if (i == 3)
         {
-            spawn3(sv, ss, spawnblock(), spawncrack, spawnfloat1(), spawnflaot2(2), spawndirection());
+            spawn3(sv, ss, spawnblock(), spawncrack, spawnfloat1(), spawnfloat2(2), spawndirection());
         }
         if (i == 4)
         {
