@@ -44,8 +44,8 @@ public class Player_control_script : MonoBehaviour
     {
         Vector2 trans = transform.position;
         // The ray starts 0.2 below the pivot and is 0.2 long, so it probes 0.2 to 0.4 below.
-        Vector2 dir = new Vector2(trans.x, trans.y - 0.2f);
-        RaycastHit2D hit = Physics2D.Raycast(dir, Vector2.down, 0.2f, groundlayer);
+        Vector2 origin = new Vector2(trans.x, trans.y - 0.2f);
+        RaycastHit2D hit = Physics2D.Raycast(origin, Vector2.down, 0.2f, groundlayer);
         bool result = hit.collider;
 
         if (result == true)

@@ -143,8 +143,8 @@ public class spawnbarrier_script : MonoBehaviour
 
     float scalemin()
     {
-        float i = 2 - score() / (30.0f + score());
-        return Random.Range(2f, i);
+        float min = 2 - score() / (30.0f + score());
+        return Random.Range(2f, min);
     }
 
 
