@@ -218,6 +218,6 @@ public class Player_control_script : MonoBehaviour
         scoreboard.gameObject.SetActive(true);
 
         // This delay is counted in audio samples, not seconds.
-        scoreboard.GetComponent<AudioSource>().Play((ulong)8000);
+        scoreboard.GetComponent<AudioSource>().Play(8000);
     }
 }

@@ -17,9 +17,7 @@ public class move_control_script : MonoBehaviour
         // localScale.x.
         Vector2 start = new Vector2(trans.x + transform.localScale.x / 2 + 0.01f, trans.y);
         Vector2 end = new Vector2(trans.x - transform.localScale.x / 2 - 0.01f, trans.y);
-        bool result = Physics2D.Linecast(start, end, walllayer);
-
-        return result;
+        return Physics2D.Linecast(start, end, walllayer);
 
 
 

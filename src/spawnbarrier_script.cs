@@ -48,8 +48,7 @@ public class spawnbarrier_script : MonoBehaviour
         }
         else
         {
-            Quaternion q = Quaternion.Euler(0, 0, Random.Range(-45, 45));
-            return q;
+            return Quaternion.Euler(0, 0, Random.Range(-45, 45));
         }
     }
     Vector2 spawnscale()
